@@ -21,9 +21,10 @@ namespace GetMaxOnClient
                 con.Open();
                 SqlDataReader reader = cmd.ExecuteReader();
 
-                // The result of Read is not checked, so an empty table makes the reads below
-                // throw.
-                reader.Read();
+                if (!reader.Read())
+                {
+                    return;
+                }
 
                 SqlBytes mybytes = reader.GetSqlBytes(1);
                 if (!mybytes.IsNull)
