@@ -30,13 +30,13 @@ namespace GetMaxOnClient
                 if (!mybytes.IsNull)
                 {
                     BinaryReader br = new BinaryReader(mybytes.Stream);
-                    byte[] test = new byte[1000];
+                    byte[] buffer = new byte[1000];
                     int n;
                     do
                     {
                         // A short read (fewer than 1000 bytes) marks the end of the value; an
                         // exact multiple of 1000 costs one extra read that returns 0.
-                        n = br.Read(test, 0, 1000);
+                        n = br.Read(buffer, 0, 1000);
                     } while (n == 1000);
                 }
                 // Checked through the indexer because GetBytes on a null column throws instead of
