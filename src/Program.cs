@@ -41,7 +41,7 @@ namespace GetMaxOnClient
                 }
                 // Checked through the indexer because GetBytes on a null column throws instead of
                 // returning 0.
-                if (reader[1] != System.DBNull.Value)
+                if (reader[1] != DBNull.Value)
                 {
                     byte[] buffer = new byte[1000];
                     long retval;
